@@ -1,0 +1,24 @@
+namespace Privilge.App.Interactive
+{
+    using System;
+    using System.Collections.Generic;
+
+    public class TaskManager
+    {
+        private Dictionary<string, ITask> TaskList = new Dictionary<string, ITask>();
+
+        public TaskManager()
+        {
+            this.TaskList.Add("open", new OpenBrowserTask());
+        }
+
+        public ITask GetTask(string action)
+        {
+            if (!string.IsNullOrEmpty(action))
+            {
+                return this.TaskList[action.ToLower()];
+            }
+            return null;
+        }
+    }
+}
