@@ -7,6 +7,12 @@ namespace Privilge.App
     /// </summary>
     public partial class App : Application
     {
+        protected override void OnStartup(StartupEventArgs e)
+        {
+            this.LoadLanguage();
+            base.OnStartup(e);
+        }
+
         public void LoadLanguage()
         {
             ResourceDictionary resDictDef = null;
