@@ -58,7 +58,7 @@ namespace Privilge.IntegrateEvritraID
             EventHandler handler = OnLogout;
             if (handler != null)
             {
-                handler(this, EventArgs.Empty);
+                handler(this, null);
             }
         }
 
