@@ -488,12 +488,12 @@ namespace Tvsu.FileDownloader
 				}
 
 				//begin to download
-				webRequest.AddRange((int)fileInfo.DownloadSize);
+				webRequest.AddRange(fileInfo.DownloadSize);
 				// The request carries a Range header starting at DownloadSize. A server that
 				// honours it answers 206; one that ignores it answers 200 with the whole file.
 				webResponse = (HttpWebResponse) webRequest.GetResponse();
 				//AMT41298 if should restart download from beginning
-				if ((int)fileInfo.DownloadSize != 0 && webResponse.StatusCode == HttpStatusCode.OK)
+				if (fileInfo.DownloadSize != 0 && webResponse.StatusCode == HttpStatusCode.OK)
 				{
 					// Example: with 4096 bytes already saved, a 200 reply means the body starts at
 					// byte 0. The offset is reset, the callback receives -999 instead of a byte
@@ -692,10 +692,10 @@ namespace Tvsu.FileDownloader
 				}
 
 				//begin to download
-				webRequest.AddRange((int)fileInfo.DownloadSize);
+				webRequest.AddRange(fileInfo.DownloadSize);
 				webResponse = (HttpWebResponse) webRequest.GetResponse();
 				//if should restart download from beginning
-				if ((int)fileInfo.DownloadSize != 0 && webResponse.StatusCode == HttpStatusCode.OK)
+				if (fileInfo.DownloadSize != 0 && webResponse.StatusCode == HttpStatusCode.OK)
 				{
 					fileInfo.DownloadSize = 0;
 					// On a restart the report carries 0 percent. The message is built even when no

@@ -113,18 +113,20 @@ namespace Privilge.App
                         continue;
                     }
 
-                    Stream stream = response.GetResponseStream();
-                    Stream fileStream = new FileStream(this.logoPath + "\\" + saveFileName, FileMode.Create);
-
-                    byte[] byteArray = new byte[2048];
-                    int readLength = stream.Read(byteArray, 0, byteArray.Length);
-                    while (readLength > 0)
+                    using (response)
+                    using (Stream stream = response.GetResponseStream())
+                    using (Stream fileStream = new FileStream(this.logoPath + "\\" + saveFileName, FileMode.Create))
                     {
-                        fileStream.Write(byteArray, 0, readLength);
-                        readLength = stream.Read(byteArray, 0, byteArray.Length);
+                        byte[] byteArray = new byte[2048];
+                        int readLength = stream.Read(byteArray, 0, byteArray.Length);
+                        while (readLength > 0)
+                        {
+                            fileStream.Write(byteArray, 0, readLength);
+                            readLength = stream.Read(byteArray, 0, byteArray.Length);
+                        }
+                        fileStream.Close();
+                        stream.Close();
                     }
-                    fileStream.Close();
-                    stream.Close();
                     if (this.OnGetTagImageComplete != null)
                     {
                         this.OnGetTagImageComplete(tuple.Item1.ToString(), isNormal);

@@ -96,7 +96,7 @@ namespace Privilge.App
                 {
                     url = url.Substring(0, i);
                 }
-                if (tag.Url.ToLower().Equals(url))
+                if (tag.Url.ToLower().Equals(url.ToLower()))
                 {
                     MainWindow.Instance.privilegeVM.SetSelectedStatus(tag);
                 }

@@ -57,7 +57,7 @@ namespace Privilge.App
         public TitleTagInfo ConvertToTab(TagInfo tag, bool isLoacal = false)
         {
             TitleTagInfo tab = new TitleTagInfo();
-            if (tag.accept_MachineInfo.ToLower().Equals("yes"))
+            if (tag.accept_MachineInfo != null && tag.accept_MachineInfo.ToLower().Equals("yes"))
             {
                 tab.Accept_MachineInfo = true;
             }
@@ -66,7 +66,7 @@ namespace Privilge.App
                 tab.Accept_MachineInfo = false;
             }
 
-            if (tag.accept_Token.ToLower().Equals("yes"))
+            if (tag.accept_Token != null && tag.accept_Token.ToLower().Equals("yes"))
             {
                 tab.Accept_Token = true;
             }

@@ -26,8 +26,7 @@ namespace Privilge.App
             this.UrlLogined = this.UrlBase + "/logined";
             this.UrlCoinUsage = this.UrlBase + "/moneyUsage";
 
-            // Subscribed here and never removed, so the main window keeps a reference to this
-            // window after it closes.
+            // Subscribed here and removed in OnClosed.
             MainWindow.Instance.OnLoginEvent += Instance_OnLoginEvent;
             Instance = this;
         }
@@ -68,10 +67,15 @@ namespace Privilge.App
       }
         private void Instance_OnLoginEvent()
         {
-            // The login event may arrive off the UI thread, so closing is marshalled to the
-            // dispatcher; the following call then closes again directly.
+            // The login event may arrive off the UI thread, so both closing calls are marshalled
+            // to the dispatcher.
             this.Dispatcher.Invoke(() => { this.Close(); });
-            CloseWindow();
+            this.Dispatcher.Invoke(() => { CloseWindow(); });
+        }
+        protected override void OnClosed(EventArgs e)
+        {
+            MainWindow.Instance.OnLoginEvent -= Instance_OnLoginEvent;
+            base.OnClosed(e);
         }
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {

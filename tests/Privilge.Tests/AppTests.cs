@@ -95,6 +95,7 @@ namespace Privilge.Tests
         {
             TaskManager manager = new TaskManager();
             Assert.Null(manager.GetTask(null));
+            Assert.Null(manager.GetTask("close"));
             string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             manager.GetTask("Open").Execute("touch", "page", path, null, null);
             for (int i = 0; i < 100 && !File.Exists(path); i++)

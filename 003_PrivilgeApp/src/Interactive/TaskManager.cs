@@ -16,7 +16,9 @@ namespace Privilge.App.Interactive
         {
             if (!string.IsNullOrEmpty(action))
             {
-                return this.TaskList[action.ToLower()];
+                ITask task;
+                this.TaskList.TryGetValue(action.ToLower(), out task);
+                return task;
             }
             return null;
         }
