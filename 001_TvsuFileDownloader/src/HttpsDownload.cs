@@ -39,10 +39,10 @@ namespace Tvsu.FileDownloader
 		/// </summary>
 		private DOWNLOADING_STATES downloadingstates = DOWNLOADING_STATES.IDLE;
 
-		public HttpsDownload(ConnectionSettingsBean hConectBean)
+		public HttpsDownload(ConnectionSettingsBean connBean)
 		{
 			// GetProxy reads these settings each time Init builds a request.
-			connectionBean = hConectBean;
+			connectionBean = connBean;
 		}
 
 		/// <summary>
@@ -88,7 +88,7 @@ namespace Tvsu.FileDownloader
 							}
 							default:
 							{
-								webRequest.Headers.Add((string) en.Entry.Key,(string) en.Entry.Value);
+								webRequest.Headers.Add(key,val);
 								break;
 							}
 						}
@@ -320,8 +320,8 @@ namespace Tvsu.FileDownloader
 						{
 							Logger.Info("Failed request in attempt #" + (i-1) + ", wait for " + retryWaitTime + " seconds.");
 							// Thread.Sleep takes milliseconds, so the wait is retryWaitTime
-							// multiplied by MINUTE milliseconds, and it blocks the calling thread.
-							System.Threading.Thread.Sleep(retryWaitTime*MINUTE);
+							// multiplied by SECOND milliseconds, and it blocks the calling thread.
+							System.Threading.Thread.Sleep(retryWaitTime*SECOND);
 						}
 						else
 						{
@@ -409,7 +409,7 @@ namespace Tvsu.FileDownloader
 						if (i <= retryLimit)
 						{
 							Logger.Info("Failed request in attempt #" + (i-1) + ", wait for " + retryWaitTime + " seconds." + " taskIndex:" + taskIndex.ToString());
-							System.Threading.Thread.Sleep(retryWaitTime*MINUTE);
+							System.Threading.Thread.Sleep(retryWaitTime*SECOND);
 						}
 						else
 						{

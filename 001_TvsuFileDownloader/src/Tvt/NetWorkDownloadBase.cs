@@ -18,9 +18,9 @@ namespace Tvt.FileDownloader
 		public const string HEAD_METHOD = "HEAD";
 
 		/// <summary>
-		/// Milliseconds in one unit of retryWaitTime, which is counted in seconds.
+		/// Milliseconds in one second, the unit of retryWaitTime.
 		/// </summary>
-		protected const int MINUTE = 1000;
+		protected const int SECOND = 1000;
 
 		protected ConnectionSettingsBean connectionBean;
 
