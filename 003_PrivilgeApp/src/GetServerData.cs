@@ -54,8 +54,7 @@ namespace Privilge.App
                 GetTagInfoResult taginfoResult = JSON.ConvertFromJson<GetTagInfoResult>(jsonString);
                 if ((taginfoResult != null) && (taginfoResult.metaData.result == "pass"))
                 {
-                    GetTagInfoResult metaObjResult = JSON.ConvertFromJson<GetTagInfoResult>(jsonString);
-                    List<TagInfo> tagInfo = metaObjResult.tabs;
+                    List<TagInfo> tagInfo = taginfoResult.tabs;
                     if (this.OnGetTagInfoComplete != null)
                     {
                         this.OnGetTagInfoComplete(tagInfo);
@@ -85,19 +84,17 @@ namespace Privilge.App
                 try
                 {
                     string fileUrl = Uri.UnescapeDataString(uri);
-                    string end = fileUrl.Substring(fileUrl.LastIndexOf("."));
+                    string extension = fileUrl.Substring(fileUrl.LastIndexOf("."));
                     if (isNormal)
                     {
-                        saveFileName = tuple.Item1 + "_0" + end;
+                        saveFileName = tuple.Item1 + "_0" + extension;
                     }
                     else
                     {
-                        saveFileName = tuple.Item1 + "_1" + end;
+                        saveFileName = tuple.Item1 + "_1" + extension;
                     }
                     HttpWebRequest request = (HttpWebRequest)WebRequest.Create(uri);
                     HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-                    long numLength = response.ContentLength;
-
                     if (!Directory.Exists(this.logoPath))
                     {
                         Directory.CreateDirectory(this.logoPath);
@@ -147,7 +144,7 @@ namespace Privilge.App
             BitmapImage bm = new BitmapImage();
             bool found = false;
             string logoImgDir = this.logoPath + "\\";
-            string flog = string.Empty;
+            string flag = string.Empty;
             DirectoryInfo dir = new DirectoryInfo(logoImgDir);
             FileInfo[] file = dir.GetFiles();
             string iconId = string.Empty;
@@ -156,12 +153,12 @@ namespace Privilge.App
                 string fileName = f.FullName.Replace(logoImgDir, "");
                 int index = fileName.IndexOf("_");
                 iconId = fileName.Substring(0, index + 1);
-                flog = fileName.Substring(index + 1, 1);
+                flag = fileName.Substring(index + 1, 1);
                 if (iconId == IconId + "_")
                 {
                     if (isNormal)
                     {
-                        if (flog != "0")
+                        if (flag != "0")
                         {
                             continue;
                         }
@@ -174,7 +171,7 @@ namespace Privilge.App
                     }
                     else
                     {
-                        if (flog == "1")
+                        if (flag == "1")
                         {
                             bm.BeginInit();
                             bm.UriSource = new Uri(logoImgDir + fileName, UriKind.RelativeOrAbsolute);

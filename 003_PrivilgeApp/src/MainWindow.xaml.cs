@@ -83,7 +83,7 @@ namespace Privilge.App
 			// Passing handledEventsToo=true lets this handler still get mouse downs that the
 			// button itself marks handled. The same applies to the store, shortcut and menu
 			// handlers.
-			this.reLoade.AddHandler(Button.MouseDownEvent, new MouseButtonEventHandler(Run_MouseLeftButtonDown), true);
+			this.reload.AddHandler(Button.MouseDownEvent, new MouseButtonEventHandler(reload_MouseDown), true);
 
 			appInfo = new AppInfo();
 			appInfo.GetAppInfo();
@@ -346,7 +346,7 @@ namespace Privilge.App
 							 title.Text = nick;
 							 title.Foreground = new SolidColorBrush((Color)(ColorConverter.ConvertFromString("#df2625")));
 							 SetLevel(activity);
-							 AferLoin();
+							 AfterLogin();
 
 							 if (m != null)
 								 m.Dispose();
@@ -360,7 +360,7 @@ namespace Privilge.App
 		}
 
 
-		private void AferLoin()
+		private void AfterLogin()
 		{
 			EvritraID.IsGetUserInfoSuccess = true;
 			this.SetLocalStorage();
@@ -388,7 +388,7 @@ namespace Privilge.App
 			}
 			catch (System.Exception ex)
 			{
-				LogHelper.Info(ex.Message.ToString());
+				LogHelper.Info(ex.Message);
 			}
 		}
 
@@ -640,9 +640,9 @@ namespace Privilge.App
 				if (File.Exists(fileName))
 				{
 					appInfo.AvatarPush("系统菜单" , "启动商店" , " " , "");
-					System.Diagnostics.Process p1 = new System.Diagnostics.Process();
-					p1.StartInfo.FileName = fileName;
-					p1.Start();
+					System.Diagnostics.Process process = new System.Diagnostics.Process();
+					process.StartInfo.FileName = fileName;
+					process.Start();
 				}
 			}
 			catch
@@ -701,7 +701,7 @@ namespace Privilge.App
 			if(GetRegKeyValue("CreateShortcut")==0)
 			{
 				createLink_MouseLeftButtonDown(null,null);
-				CreateRegisteKey("CreateShortcut");//运行过一次后将创建快捷方式属性置1
+				CreateRegistryKey("CreateShortcut");//运行过一次后将创建快捷方式属性置1
 			}
 		}
 
@@ -712,11 +712,11 @@ namespace Privilge.App
 			if(GetRegKeyValue("ReportMachineType") == 0)
 			{
 				appInfo.AvatarPush("机型", appInfo.MachineType, " ", "");
-				CreateRegisteKey("ReportMachineType");
+				CreateRegistryKey("ReportMachineType");
 			}
 		}
 
-		private void Run_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+		private void reload_MouseDown(object sender, MouseButtonEventArgs e)
 		{
 			if (SystemInfo.IsConnected())
 			{
@@ -787,7 +787,7 @@ namespace Privilge.App
 			}
 			// FirstLaunch is set even when offline, so the welcome page appears only if the first
 			// launch had a connection.
-			CreateRegisteKey("FirstLaunch");
+			CreateRegistryKey("FirstLaunch");
 		}
 
 			//获取注册表键值
@@ -812,15 +812,15 @@ namespace Privilge.App
 			}
 			catch (Exception ex)
 			{
-				LogHelper.Info(ex.Message.ToString());
+				LogHelper.Info(ex.Message);
 			}
 
 			return regValue;
 		}
 
-		private void CreateRegisteKey(string subKey)
+		private void CreateRegistryKey(string subKey)
 		{
-			RegistryKey hklm = Registry.CurrentUser;
+			RegistryKey hkcu = Registry.CurrentUser;
 			try
 			{
 				string subpath = @"SoftWare\Evritra\PCManager\EvritraPrivilege";
@@ -828,7 +828,7 @@ namespace Privilge.App
 				RegistryKey regKey = regRoot.OpenSubKey(subpath, true);
 				if (regKey == null)
 				{
-					regKey = hklm.CreateSubKey("SoftWare\\Evritra\\PCManager\\EvritraPrivilege");
+					regKey = hkcu.CreateSubKey("SoftWare\\Evritra\\PCManager\\EvritraPrivilege");
 					regKey.SetValue(subKey, 1, RegistryValueKind.DWord);
 				}
 				else
@@ -844,7 +844,7 @@ namespace Privilge.App
 			}
 			catch (Exception ex)
 			{
-				LogHelper.Info(ex.Message.ToString());
+				LogHelper.Info(ex.Message);
 			}
 		}
 
@@ -856,7 +856,7 @@ namespace Privilge.App
 			}
 			catch (Exception ex)
 			{
-				LogHelper.Info(ex.Message.ToString());
+				LogHelper.Info(ex.Message);
 			}
 		}
 

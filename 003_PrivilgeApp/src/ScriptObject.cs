@@ -49,7 +49,7 @@ namespace Privilge.App
             }
             catch (Exception e)
             {
-                LogHelper.Info(e.Message.ToString());
+                LogHelper.Info(e.Message);
             }
         }
 

@@ -18,7 +18,7 @@ namespace Privilge.App
             return this.LoadData(jsonPath, false);
         }
 
-        public List<TitleTagInfo> LoadData(string jsonPath, bool isLoacal = false)
+        public List<TitleTagInfo> LoadData(string jsonPath, bool isLocal = false)
         {
             List<TitleTagInfo> list = new List<TitleTagInfo>();
             try
@@ -37,7 +37,7 @@ namespace Privilge.App
                             {
                                 for (int i = 0; i < metaObjResult.tabs.Count; i++)
                                 {
-                                    list.Add(this.ConvertToTab(metaObjResult.tabs[i], isLoacal));
+                                    list.Add(this.ConvertToTab(metaObjResult.tabs[i], isLocal));
                                 }
                                 Sort(ref list);
                                 return list;
@@ -54,7 +54,7 @@ namespace Privilge.App
             return list;
         }
 
-        public TitleTagInfo ConvertToTab(TagInfo tag, bool isLoacal = false)
+        public TitleTagInfo ConvertToTab(TagInfo tag, bool isLocal = false)
         {
             TitleTagInfo tab = new TitleTagInfo();
             if (tag.accept_MachineInfo != null && tag.accept_MachineInfo.ToLower().Equals("yes"))
@@ -78,7 +78,7 @@ namespace Privilge.App
             tab.MenuTitle = tag.title;
             if (!string.IsNullOrEmpty(tag.picture_Selected_Url))
             {
-                if (isLoacal)
+                if (isLocal)
                 {
                     tab.MouseEnterIcon = this.GetBackGround(tag.picture_Selected_Url);
                 }
@@ -93,7 +93,7 @@ namespace Privilge.App
             }
             if (!string.IsNullOrEmpty(tag.picture_Url))
             {
-                if (isLoacal)
+                if (isLocal)
                 {
                     tab.NormalIcon = this.GetBackGround(tag.picture_Url);
                 }

@@ -38,8 +38,8 @@ namespace Privilge.App
             {
                 try
                 {
-                    WebBrowserZoomInvoker MyZoomIn = new WebBrowserZoomInvoker(wbrLogin) { URL = strURL };
-                    MyZoomIn.AddZoomInvoker();
+                    WebBrowserZoomInvoker zoomInvoker = new WebBrowserZoomInvoker(wbrLogin) { URL = strURL };
+                    zoomInvoker.AddZoomInvoker();
                 }
                 catch (System.Exception)
                 {
@@ -56,8 +56,8 @@ namespace Privilge.App
           {
               try
               {
-                  WebBrowserZoomInvoker MyZoomIn = new WebBrowserZoomInvoker(wbrViewCoin) { URL = strURL };
-                  MyZoomIn.AddZoomInvoker();
+                  WebBrowserZoomInvoker zoomInvoker = new WebBrowserZoomInvoker(wbrViewCoin) { URL = strURL };
+                  zoomInvoker.AddZoomInvoker();
               }
               catch (System.Exception)
               {
@@ -106,33 +106,33 @@ namespace Privilge.App
 
         private void wbrLogin_LoadCompleted(object sender, System.Windows.Navigation.NavigationEventArgs e)
         {
-            HTMLDocument wbpdoHtml = wbrLogin.Document as HTMLDocument;
-            string strTmp = wbpdoHtml.title;
+            HTMLDocument doc = wbrLogin.Document as HTMLDocument;
+            string title = doc.title;
             // Failed loads are detected by the error page title, in English or Chinese; any other
             // title counts as success.
-            if (strTmp.Equals("This page can’t be displayed") || strTmp.Equals("Navigation Canceled") || strTmp.Equals("导航已取消") || strTmp.Equals("无法显示此页"))
+            if (title.Equals("This page can’t be displayed") || title.Equals("Navigation Canceled") || title.Equals("导航已取消") || title.Equals("无法显示此页"))
             {
                 this.Close();
                 MainWindow.Instance.DisplayLoadFailedPage();
                 return;
             }
             // Scrollbars are hidden on the loaded page so it fits the fixed pane.
-            wbpdoHtml.documentElement.style.overflow = "hidden";
-            wbpdoHtml.body.setAttribute("scroll", "no", 1);
+            doc.documentElement.style.overflow = "hidden";
+            doc.body.setAttribute("scroll", "no", 1);
         }
 
         private void wbrViewCoin_LoadCompleted(object sender, System.Windows.Navigation.NavigationEventArgs e)
         {
-            HTMLDocument wbpdoHtml = wbrViewCoin.Document as HTMLDocument;
-            string strTmp = wbpdoHtml.title;
-            if (strTmp.Equals("This page can’t be displayed") || strTmp.Equals("Navigation Canceled") || strTmp.Equals("导航已取消") || strTmp.Equals("无法显示此页"))
+            HTMLDocument doc = wbrViewCoin.Document as HTMLDocument;
+            string title = doc.title;
+            if (title.Equals("This page can’t be displayed") || title.Equals("Navigation Canceled") || title.Equals("导航已取消") || title.Equals("无法显示此页"))
             {
                 this.Close();
                 MainWindow.Instance.DisplayLoadFailedPage();
                 return;
             }
-            wbpdoHtml.documentElement.style.overflow = "hidden";
-            wbpdoHtml.body.setAttribute("scroll", "no", 1);
+            doc.documentElement.style.overflow = "hidden";
+            doc.body.setAttribute("scroll", "no", 1);
         }
     }
 }

@@ -12,7 +12,7 @@ namespace Privilge.App.Model
         private bool accept_Token;
         private int index;
         private string isSelected;
-        private string menuTiltle;
+        private string menuTitle;
         private Brush mouseEnterIcon;
         private Brush normalIcon;
         private string parameter_method;
@@ -49,11 +49,11 @@ namespace Privilge.App.Model
         {
             get
             {
-                return this.menuTiltle;
+                return this.menuTitle;
             }
             set
             {
-                this.SetProperty<string>(ref this.menuTiltle, value, "MenuTitle");
+                this.SetProperty<string>(ref this.menuTitle, value, "MenuTitle");
             }
         }
 
